@@ -134,7 +134,7 @@ namespace SidebarStyler
 					w = "";
 				}
 				
-				const string subkey = "HKEY_CURRENT_USER\\SOFTWARE\\Example Vendor\\Windows Sidebar Styler";
+				const string subkey = "HKEY_CURRENT_USER\\SOFTWARE\\Calvazo Talmevio\\Windows Sidebar Styler";
 				
 				// SetValue creates the key when it is absent. Any failure is swallowed, so the
 				// dialog still closes.

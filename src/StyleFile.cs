@@ -38,11 +38,11 @@ namespace SidebarStyler
 
             try
             {
-                // Registry.GetValue returns null when the key is missing, which GetOptionString
-                // turns into an empty string.
-                defaultOptions["OptAuthor"] = Registry.GetValue("HKEY_CURRENT_USER\\SOFTWARE\\Calvazo Talmevio\\Windows Sidebar Styler", "OptAuthor", "");
-                defaultOptions["OptAuthorEmail"] = Registry.GetValue("HKEY_CURRENT_USER\\SOFTWARE\\Calvazo Talmevio\\Windows Sidebar Styler", "OptAuthorEmail", "");
-                defaultOptions["OptAuthorWebSite"] = Registry.GetValue("HKEY_CURRENT_USER\\SOFTWARE\\Calvazo Talmevio\\Windows Sidebar Styler", "OptAuthorWebSite", "");
+                // Registry.GetValue returns null when the key is missing, and Save cannot store a
+                // null option, so an empty string stands in for it.
+                defaultOptions["OptAuthor"] = Registry.GetValue("HKEY_CURRENT_USER\\SOFTWARE\\Calvazo Talmevio\\Windows Sidebar Styler", "OptAuthor", "") ?? "";
+                defaultOptions["OptAuthorEmail"] = Registry.GetValue("HKEY_CURRENT_USER\\SOFTWARE\\Calvazo Talmevio\\Windows Sidebar Styler", "OptAuthorEmail", "") ?? "";
+                defaultOptions["OptAuthorWebSite"] = Registry.GetValue("HKEY_CURRENT_USER\\SOFTWARE\\Calvazo Talmevio\\Windows Sidebar Styler", "OptAuthorWebSite", "") ?? "";
             }
             catch { }
 
