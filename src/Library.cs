@@ -158,6 +158,10 @@ namespace SidebarStyler
       // This overwrites m_hModule with an update handle, so a loaded module handle would be lost.
       // False keeps the file's other resources.
       m_hModule = NativeMethods.BeginUpdateResource(m_strFileName, false);
+      if (IntPtr.Zero == m_hModule)
+      {
+        NativeMethods.ThrowLastError();
+      }
     } //BeginUpdate
 
     /// <summary>
@@ -206,6 +210,8 @@ namespace SidebarStyler
     {
       // False commits the pending changes to the file.
       NativeMethods.EndUpdateResource(m_hModule, false);
+      // The update handle is closed now and is no module for Free to release.
+      m_hModule = IntPtr.Zero;
     } //EndUpdate
   } //class Library
 } //namespace SidebarStyler

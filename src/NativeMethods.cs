@@ -367,13 +367,12 @@ namespace SidebarStyler
             // 3) Yes+No is already standard
             // 4) Close has no counterpart on MessageBox, so it defaults to OK
             MessageBoxButtons b = MessageBoxButtons.OK;
-            // The flags are OR-ed as raw MessageBoxButtons numbers rather than picked as named
-            // sets. OK|Cancel gives 0|1 = OKCancel, and Yes|No gives 4|4 = YesNo.
+            // Each flag picks a named set; a later flag's set replaces an earlier one.
             if ((buttons & TaskDialogButtons.OK) != 0) b = MessageBoxButtons.OK;
-            if ((buttons & TaskDialogButtons.Cancel) != 0) b |= MessageBoxButtons.OKCancel;
-            if ((buttons & TaskDialogButtons.Retry) != 0) b |= MessageBoxButtons.RetryCancel;
-            if ((buttons & TaskDialogButtons.Yes) != 0) b |= MessageBoxButtons.YesNo;
-            if ((buttons & TaskDialogButtons.No) != 0) b |= MessageBoxButtons.YesNo;
+            if ((buttons & TaskDialogButtons.Cancel) != 0) b = MessageBoxButtons.OKCancel;
+            if ((buttons & TaskDialogButtons.Retry) != 0) b = MessageBoxButtons.RetryCancel;
+            if ((buttons & (TaskDialogButtons.Yes | TaskDialogButtons.No)) != 0)
+                b = (buttons & TaskDialogButtons.Cancel) != 0 ? MessageBoxButtons.YesNoCancel : MessageBoxButtons.YesNo;
 
 
             // main instruction needs to be emulated

@@ -158,7 +158,7 @@ namespace SidebarStyler
                         fUpgradedFormat = true;
 
                     // Restore image files, cryptographically verify input
-                    int nImages = checked((sbyte)oBinaryReader.ReadInt32());
+                    int nImages = oBinaryReader.ReadInt32();
                     for (int i = 0; i < nImages; i++)
                     {
                         SHA1Managed oSha1Cryptor = new SHA1Managed();

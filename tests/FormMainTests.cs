@@ -32,6 +32,25 @@ namespace SidebarStyler.Tests
         }
 
         [Fact]
+        public void MessageBoxFallbackAnswersYesNoAndCancel()
+        {
+            EventHandler onIdle = null;
+            onIdle = (sender, e) =>
+            {
+                Form oBox = Application.OpenForms.Cast<Form>().FirstOrDefault(o => o.Visible);
+                if (oBox == null)
+                    return;
+                Application.Idle -= onIdle;
+                Button[] rgButtons = oBox.Controls.OfType<Button>().ToArray();
+                (rgButtons.FirstOrDefault(o => o.DialogResult == DialogResult.Yes) ?? rgButtons[0]).PerformClick();
+            };
+            Application.Idle += onIdle;
+
+            Assert.Equal(NativeMethods.TaskDialogButton.Yes, NativeMethods.ShowTaskDialog("Save?", "Title",
+                NativeMethods.TaskDialogButtons.YesNoCancel, NativeMethods.TaskDialogIcon.Information));
+        }
+
+        [Fact]
         public void StartListsTheIncludedEntriesInTheirGroups()
         {
             using (FormMain oForm = new FormMain())

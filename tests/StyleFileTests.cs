@@ -67,6 +67,14 @@ namespace SidebarStyler.Tests
             Assert.Equal(true, oLoaded.AdditionalOptions["OptResizing"]);
             Assert.Equal(150L, oLoaded.AdditionalOptions["OptWidth"]);
             Assert.Equal("Red", oLoaded.AdditionalOptions["OptStyleName"]);
+
+            for (int i = 1; i < 128; i++)
+            {
+                oStyle.ImageKeys.Add("#" + (20027 + i));
+                oStyle.ImageStreams.Add(rgbImage);
+            }
+            StyleFile.Save(oStyle, strPath, false);
+            Assert.Equal(128, StyleFile.Load(strPath, false).ImageKeys.Count);
         }
 
         [Fact]
