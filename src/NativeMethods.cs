@@ -188,7 +188,7 @@ namespace SidebarStyler
         /// Both imports bind lazily, so a missing library or entry point throws only on the first
         /// call. ShowTaskDialog catches that and falls back to MessageBox.
         /// </summary>
-        [DllImport("ComCtl32", CharSet = CharSet.Unicode)]
+        [DllImport(ComCtl32, CharSet = CharSet.Unicode)]
         private static extern int TaskDialogIndirect(ref TaskDialogConfig pTaskConfig, ref TaskDialogButton pnButton, IntPtr pnRadioButton, IntPtr pfVerificationFlagChecked);
 
 
@@ -196,15 +196,15 @@ namespace SidebarStyler
         /// This is the same entry point loaded from VComCtl32. It is only reached when the version
         /// check fails and s_fIsVaio is set.
         /// </summary>
-        [DllImport("VComCtl32", CharSet = CharSet.Unicode, EntryPoint="TaskDialogIndirect")]
+        [DllImport(VComCtl32, CharSet = CharSet.Unicode, EntryPoint="TaskDialogIndirect")]
         private static extern int VTaskDialogIndirect(ref TaskDialogConfig pTaskConfig, ref TaskDialogButton pnButton, IntPtr pnRadioButton, IntPtr pfVerificationFlagChecked);
 
 
-        [DllImport("User32")]
+        [DllImport(User32)]
         private static extern IntPtr GetForegroundWindow();
 
 
-        [DllImport("Kernel32")]
+        [DllImport(Kernel32)]
         private static extern IntPtr GetModuleHandle(string lpsz);
 
         #endregion P/Invokes
@@ -393,7 +393,7 @@ namespace SidebarStyler
                 case DialogResult.None:
                     button = TaskDialogButton.None; break;
 
-                #endregion NegativeResults
+                #endregion Negative Results
 
 
                 #region Affirmative Results
@@ -423,7 +423,7 @@ namespace SidebarStyler
             return button;
         }
 
-        #endregion Wrapper Implantation
+        #endregion Wrapper Implementation
 
         #region Private Helper Methods
 
@@ -450,19 +450,19 @@ namespace SidebarStyler
         /// module and is valid only until FreeLibrary. Name and type are IntPtr so that integer
         /// identifiers can be passed as well as marshalled strings.
         /// </summary>
-        [DllImport("Kernel32", CharSet = CharSet.Auto)]
+        [DllImport(Kernel32, CharSet = CharSet.Auto)]
         public static extern IntPtr LoadLibrary(string strFileName);
-        [DllImport("Kernel32")]
+        [DllImport(Kernel32)]
         public static extern bool FreeLibrary(IntPtr hModule);
-        [DllImport("Kernel32", CharSet = CharSet.Auto)]
+        [DllImport(Kernel32, CharSet = CharSet.Auto)]
         public static extern IntPtr FindResource(IntPtr hModule, IntPtr pName, IntPtr pType);
-        [DllImport("Kernel32")]
+        [DllImport(Kernel32)]
         public static extern IntPtr LoadResource(IntPtr hModule, IntPtr hResource);
-        [DllImport("Kernel32")]
+        [DllImport(Kernel32)]
         public static extern uint SizeofResource(IntPtr hModule, IntPtr hResource);
-        [DllImport("Kernel32")]
+        [DllImport(Kernel32)]
         public static extern IntPtr LockResource(IntPtr hGlobal);
-        [DllImport("Kernel32")]
+        [DllImport(Kernel32)]
         public static extern IntPtr FreeResource(IntPtr hGlobal);
 
         #endregion
@@ -475,15 +475,15 @@ namespace SidebarStyler
         /// fDiscard false, and fDiscard true drops them all. Passing bDeleteExistingResources false
         /// keeps every resource that is not replaced.
         /// </summary>
-        [DllImport("Kernel32", CharSet = CharSet.Auto)]
+        [DllImport(Kernel32, CharSet = CharSet.Auto)]
         public static extern IntPtr BeginUpdateResource(string pFileName, bool bDeleteExistingResources);
         /// <summary>
         /// wLanguage must match the language of the existing resource to replace it. A different
         /// language adds a second copy under the same type and name.
         /// </summary>
-        [DllImport("Kernel32", CharSet = CharSet.Auto)]
+        [DllImport(Kernel32, CharSet = CharSet.Auto)]
         public static extern bool UpdateResource(IntPtr hUpdate, IntPtr lpType, IntPtr lpName, short wLanguage, IntPtr lpData, int cbData);
-        [DllImport("Kernel32", CharSet = CharSet.Auto)]
+        [DllImport(Kernel32, CharSet = CharSet.Auto)]
         public static extern bool EndUpdateResource(IntPtr hUpdate, bool fDiscard);
 
         #endregion
@@ -527,15 +527,15 @@ namespace SidebarStyler
             LVS_EX_SIMPLESELECT = 0x00100000  // Also changes overlay rendering to top right for icon mode.
         }
 
-        [DllImport("User32", CharSet = CharSet.Auto)]
+        [DllImport(User32, CharSet = CharSet.Auto)]
         public static extern IntPtr FindWindow(string lpszClassName, string lpszWindowName);
-        [DllImport("User32", CharSet = CharSet.Auto)]
+        [DllImport(User32, CharSet = CharSet.Auto)]
         public static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
         /// <summary>
         /// Unlike SendMessage, this returns after uTimeout milliseconds if the target window does
         /// not respond. The reply goes to lpdwResult.
         /// </summary>
-        [DllImport("User32", CharSet = CharSet.Auto)]
+        [DllImport(User32, CharSet = CharSet.Auto)]
         public static extern IntPtr SendMessageTimeout(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam, int fuFlags, int uTimeout, out IntPtr lpdwResult);
 
         #endregion
@@ -543,9 +543,9 @@ namespace SidebarStyler
 
         #region Misc
 
-        [DllImport("Shell32")]
+        [DllImport(Shell32)]
         public static extern void SHChangeNotify(uint wEventId, uint uFlags, IntPtr dwItem1, IntPtr dwItem2);
-        [DllImport("Shell32", CharSet = CharSet.Unicode)]
+        [DllImport(Shell32, CharSet = CharSet.Unicode)]
         public static extern int SHFileOperation(ref SHFILEOPSTRUCT lpFileOp);
 
         /// <summary>
