@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-using System.Security.Authentication;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -381,8 +380,6 @@ namespace SidebarStyler
                     }
                 }
                 catch { }
-
-                bool fResizing = oStyle.GetOptionBool("OptResizing");
 
                 // The message is sent only when a sidebar window was found. Without one, the file
                 // is still installed.
